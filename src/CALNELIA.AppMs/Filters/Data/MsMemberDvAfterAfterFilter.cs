@@ -1,0 +1,35 @@
+using CALNELIA.AppCore.Dataview;
+using CALNELIA.AppCore.Dataview.Extras;
+using CALNELIA.AppMs.Dataviews;
+using CALNELIA.AppMs.Entity;
+using CALNELIA.AppMs.Services;
+using SqlSugar;
+
+namespace CALNELIA.AppMs.SingleApp.Filters
+{
+    /// <summary>
+    /// 成员数据视图扩展
+    /// </summary>
+    public class MsMemberDvAfterAfterFilter : IDvDeleteFilter<MsMemberDV>
+    {
+        private readonly DataviewService DvService;
+
+        private readonly IMsMemberService MemberService;
+
+        public MsMemberDvAfterAfterFilter(DataviewService serivce, IMsMemberService msMemberService)
+        {
+            DvService = serivce;
+            MemberService = msMemberService;
+        }
+
+        public Task DeleteHandler(List<MsMemberDV> result, ISqlSugarClient dbClient)
+        {
+            bool isSuper = result.Any(item => item.IsSuper == 1);
+            if (isSuper)
+            {
+                throw new Exception("超管不允许删除！");
+            }
+            return Task.CompletedTask;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using System.ComponentModel.DataAnnotations;
+using System.Text.Json.Serialization;
+
+namespace CALNELIA.AppMs.SingleApp.Vos
+{
+    /// <summary>
+    /// 重置密码请求vo
+    /// </summary>
+    public class ResetPasswordVO
+    {
+
+        /// <summary>
+        /// 帐号
+        /// </summary>
+        [Required(ErrorMessage = "帐号不能为空")]
+        [JsonPropertyName("account"), Newtonsoft.Json.JsonProperty("account")]
+        public string Account { get; set; } = "";
+
+        /// <summary>
+        /// 验证码
+        /// </summary>
+        [Required(ErrorMessage = "验证码不能为空")]
+        [JsonPropertyName("vCode"), Newtonsoft.Json.JsonProperty("vCode")]
+        public string VCode { get; set; } = "";
+    }
+}
