@@ -10,7 +10,6 @@ using CALNELIA.AppMs.Enums;
 using CALNELIA.AppMs.Filters;
 using CALNELIA.AppCore.Support.StorageProvider;
 using CALNELIA.AppCore.Request;
-using CALNELIA.AppCore.Dataview.Extras.Filters;
 using System.IO;
 using Microsoft.AspNetCore.Http;
 

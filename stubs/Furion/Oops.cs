@@ -1,0 +1,16 @@
+// 替身：代替 Furion 框架的友好异常（Furion 不在本机的 NuGet 源中），只含本项目调用的成员。
+namespace Furion.FriendlyException;
+
+/// <summary>友好异常，回应为 400</summary>
+public class AppFriendlyException : Exception
+{
+    public AppFriendlyException(string message) : base(message)
+    {
+    }
+}
+
+/// <summary>抛出友好异常</summary>
+public static class Oops
+{
+    public static AppFriendlyException Bah(string message) => throw new AppFriendlyException(message);
+}
