@@ -19,7 +19,7 @@ builder.Services.AddControllers(options =>
 }).AddJsonOptions(options => options.JsonSerializerOptions.IncludeFields = true).AddDynamicApiControllers();
 builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie(options => options.Events.OnRedirectToLogin = context =>
 {
-    context.Response.StatusCode = StatusCodes.Status401Unauthorized;
+    context.Response.StatusCode = 401;
     return Task.CompletedTask;
 });
 builder.Services.AddHttpContextAccessor();
@@ -32,7 +32,7 @@ builder.Services.AddMKMsSingleApp();
 
 WebApplication app = builder.Build();
 
-// 建表，没有超管时建立超管 admin（无密码，由修改密码接口发到 MsApp:SuperAdminEmail）
+// 建表；没有超管时建立无密码的 admin
 DataviewService dvService = app.Services.GetRequiredService<DataviewService>();
 dvService.InitTables(typeof(Program).Assembly.GetTypes().Where(type => type.Namespace is "CALNELIA.AppMs.Entity" or "CALNELIA.AppMs.Dataviews"));
 if (dvService.Queryable<MsMemberDV>().Where("IsSuper", 1).First() == null)
@@ -43,7 +43,7 @@ if (dvService.Queryable<MsMemberDV>().Where("IsSuper", 1).First() == null)
 app.UseExceptionHandler(handler => handler.Run(async context =>
 {
     Exception? error = context.Features.Get<IExceptionHandlerFeature>()?.Error;
-    context.Response.StatusCode = error is AppFriendlyException ? StatusCodes.Status400BadRequest : StatusCodes.Status500InternalServerError;
+    context.Response.StatusCode = error is AppFriendlyException ? 400 : 500;
     await context.Response.WriteAsJsonAsync(ApiResult<object>.Fail(error?.Message ?? "", context.Response.StatusCode));
 }));
 app.UseMKMsSingleApp();

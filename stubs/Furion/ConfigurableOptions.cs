@@ -1,4 +1,4 @@
-// 替身：代替 Furion 框架的可配置选项（Furion 不在本机的 NuGet 源中）。
+// 替身：代替 Furion 的可配置选项
 namespace Microsoft.Extensions.DependencyInjection;
 
 /// <summary>把选项类绑定到同名（去掉 Options）的配置节</summary>

@@ -1,4 +1,4 @@
-// 替身：代替 Furion 框架的动态 API 控制器（Furion 不在本机的 NuGet 源中）：路由 api/{控制器}/{动作}、请求体绑定与模型验证。
+// 替身：代替 Furion 的动态 API 控制器
 using System.ComponentModel;
 using System.Text.RegularExpressions;
 using Furion.FriendlyException;
@@ -15,7 +15,6 @@ public interface IDynamicApiController
 }
 
 /// <summary>API 文档分组（此处无作用）</summary>
-[AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
 public class ApiDescriptionSettingsAttribute : Attribute
 {
     public ApiDescriptionSettingsAttribute(params string[] groups)
@@ -52,18 +51,14 @@ public class DynamicApiConvention : IApplicationModelConvention
 }
 
 /// <summary>模型验证失败时抛出第一条错误</summary>
-public class ModelStateFilter : IActionFilter
+public class ModelStateFilter : ActionFilterAttribute
 {
-    public void OnActionExecuting(ActionExecutingContext context)
+    public override void OnActionExecuting(ActionExecutingContext context)
     {
         if (!context.ModelState.IsValid)
         {
             Oops.Bah(context.ModelState.Values.SelectMany(v => v.Errors).First().ErrorMessage);
         }
-    }
-
-    public void OnActionExecuted(ActionExecutedContext context)
-    {
     }
 }
 

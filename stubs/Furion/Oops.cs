@@ -1,4 +1,4 @@
-// 替身：代替 Furion 框架的友好异常（Furion 不在本机的 NuGet 源中），只含本项目调用的成员。
+// 替身：代替 Furion 的友好异常
 namespace Furion.FriendlyException;
 
 /// <summary>友好异常，回应为 400</summary>

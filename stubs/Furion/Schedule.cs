@@ -1,4 +1,4 @@
-// 替身：代替 Furion 框架的任务调度（Furion 不在本机的 NuGet 源中）：按周期在后台服务中运行作业。
+// 替身：代替 Furion 的任务调度
 namespace Furion.Schedule;
 
 /// <summary>作业</summary>

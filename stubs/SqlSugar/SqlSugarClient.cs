@@ -1,4 +1,4 @@
-// 替身：代替 SqlSugar ORM（不在本机的 NuGet 源中），只含本项目调用的成员：经 Dapper 在 SQLite 上执行 SQL。
+// 替身：代替 SqlSugar ORM，经 Dapper 在 SQLite 上执行 SQL
 using Dapper;
 using Microsoft.Data.Sqlite;
 

@@ -7,7 +7,7 @@ using SqlSugar;
 
 namespace CALNELIA.AppCore.Dataview;
 
-/// <summary>数据视图服务：视图类对应一张表（类名去掉 DV），带 [ForeignKey] 的列表属性为子视图</summary>
+/// <summary>数据视图服务：表名为类名去掉 DV</summary>
 public class DataviewService
 {
     private readonly ISqlSugarClient Db;

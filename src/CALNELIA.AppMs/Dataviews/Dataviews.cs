@@ -36,7 +36,7 @@ public class MsMenuDV
     public string? Path { get; set; }
 }
 
-/// <summary>成员，部门与角色为子视图；密码只读入，不写出</summary>
+/// <summary>成员，密码不写出</summary>
 public class MsMemberDV
 {
     public long? Id { get; set; }

@@ -6,7 +6,7 @@ using Microsoft.AspNetCore.Mvc.Filters;
 
 namespace CALNELIA.AppMs.Filters;
 
-/// <summary>操作日志：非 GET 动作执行后记录一条，类与方法同时标注时只由最后一个记录，名称以“-”连接</summary>
+/// <summary>操作日志：非 GET 动作后由最后一个标注记录</summary>
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
 public class MsOperateAttribute : ActionFilterAttribute
 {

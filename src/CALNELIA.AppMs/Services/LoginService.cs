@@ -12,7 +12,7 @@ public interface ILoginService
     AuthUserBO Login(string account, string password);
 }
 
-/// <summary>密码为明文密码的 MD5，与保存的 MD5 比较（不分大小写）</summary>
+/// <summary>密码为 MD5，不分大小写</summary>
 public class LoginServiceImpl : ILoginService
 {
     private readonly DataviewService DvService;

@@ -1,4 +1,3 @@
-using System.Net;
 using System.Net.Mail;
 
 namespace CALNELIA.AppCore.Support.EmailProvider;
@@ -9,7 +8,7 @@ public abstract class AbsEmailProvider
     public abstract Task Send(string to, string subject, string body);
 }
 
-/// <summary>SMTP 邮件，配置节 EmailProvider</summary>
+/// <summary>SMTP 邮件，配置节 EmailProvider：Host、Port、From</summary>
 public class SmtpEmailProvider : AbsEmailProvider
 {
     private readonly IConfigurationSection Config;
@@ -21,11 +20,7 @@ public class SmtpEmailProvider : AbsEmailProvider
 
     public override async Task Send(string to, string subject, string body)
     {
-        using SmtpClient client = new SmtpClient(Config["Host"], Config.GetValue<int>("Port")) { EnableSsl = Config.GetValue<bool>("EnableSsl") };
-        if (!string.IsNullOrEmpty(Config["UserName"]))
-        {
-            client.Credentials = new NetworkCredential(Config["UserName"], Config["Password"]);
-        }
+        using SmtpClient client = new SmtpClient(Config["Host"], Config.GetValue<int>("Port"));
         await client.SendMailAsync(new MailMessage(Config["From"]!, to, subject, body));
     }
 }

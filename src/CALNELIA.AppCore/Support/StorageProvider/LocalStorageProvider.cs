@@ -14,7 +14,7 @@ public abstract class AbsStorageProvider
     public abstract Task<StorageResult> Save(Stream stream, string filename);
 }
 
-/// <summary>本地存储：wwwroot/upload，允许的扩展名见配置 StorageProvider:AllowedExtensions</summary>
+/// <summary>本地存储：wwwroot/upload</summary>
 public class LocalStorageProvider : AbsStorageProvider
 {
     private readonly string Folder;

@@ -9,7 +9,7 @@ using Microsoft.Extensions.Caching.Memory;
 
 namespace CALNELIA.AppCore.Support.VerificationCodeProvider;
 
-/// <summary>校验验证码：参数中名为 field 的属性须等于按场景和客户端 IP 保存的验证码，校验后即失效</summary>
+/// <summary>校验验证码，用后即失效</summary>
 public class OpenVerificationCodeAttribute : ActionFilterAttribute
 {
     private readonly string Scene;
@@ -40,25 +40,15 @@ public class OpenVerificationCodeAttribute : ActionFilterAttribute
     }
 }
 
-/// <summary>验证码接口：api/verification-code/get?scene=Login，验证码以文本返回</summary>
+/// <summary>取得验证码（以文本返回）</summary>
 [AllowAnonymous]
-public class VerificationCodeController : IDynamicApiController
+public class VerificationCodeController : ControllerBase, IDynamicApiController
 {
-    private readonly IMemoryCache Cache;
-
-    private readonly IHttpContextAccessor HttpContextAccessor;
-
-    public VerificationCodeController(IMemoryCache cache, IHttpContextAccessor httpContextAccessor)
-    {
-        Cache = cache;
-        HttpContextAccessor = httpContextAccessor;
-    }
-
     [HttpGet]
-    public ApiResult<string> Get(string scene)
+    public ApiResult<string> Get(string scene, [FromServices] IMemoryCache cache)
     {
         string code = Random.Shared.Next(10000).ToString("D4");
-        Cache.Set(OpenVerificationCodeAttribute.CacheKey(scene, HttpContextAccessor.HttpContext!), code, TimeSpan.FromMinutes(5));
+        cache.Set(OpenVerificationCodeAttribute.CacheKey(scene, HttpContext), code, TimeSpan.FromMinutes(5));
         return ApiResult<string>.OK(code);
     }
 }
