@@ -57,7 +57,7 @@ public class ModelStateFilter : ActionFilterAttribute
     {
         if (!context.ModelState.IsValid)
         {
-            Oops.Bah(context.ModelState.Values.SelectMany(v => v.Errors).First().ErrorMessage);
+            throw Oops.Bah(context.ModelState.Values.SelectMany(v => v.Errors).First().ErrorMessage);
         }
     }
 }

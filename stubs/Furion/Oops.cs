@@ -9,8 +9,8 @@ public class AppFriendlyException : Exception
     }
 }
 
-/// <summary>抛出友好异常</summary>
+/// <summary>建立友好异常</summary>
 public static class Oops
 {
-    public static AppFriendlyException Bah(string message) => throw new AppFriendlyException(message);
+    public static AppFriendlyException Bah(string message) => new AppFriendlyException(message);
 }

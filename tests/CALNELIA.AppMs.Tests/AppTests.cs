@@ -100,6 +100,7 @@ public class AppTests
         long id = (await Data("api/ms-member/save", new { account = "zhang", email = "zhang@localhost" })).GetInt64();
         Assert.StartsWith("zhang@localhost", Mails.Sent.Last());
         string reset = (await Data($"api/ms-member/{id}/password/reset", new { })).GetString()!;
+        await Send("api/ms-member/apply/account/approve", new { id = $"{id}", approveResult = "0" });
         Assert.Equal((reset, "帐号未启用"), (LastPassword, await Login("zhang", reset)));
         string password = (await Data("api/ms-member/apply/account/approve", new { id = "2", approveResult = "1",
             roles = new[] { new { role = "editor" } }, depts = new[] { new { deptId = 7 } } })).GetString()!;
@@ -131,6 +132,8 @@ public class AppTests
     [Fact]
     public async Task MaterialUpload()
     {
+        Assert.Equal(HttpStatusCode.Unauthorized, (await Client.GetAsync("api/ms-material/query")).StatusCode);
+        await LoginAdmin();
         Assert.Equal("上传文件不合法！", (await Upload("a.exe")).GetProperty("message").GetString());
         Assert.Equal("abc", await Client.GetStringAsync((await Upload("a.mp3")).GetProperty("path").GetString()));
         Assert.Equal(MsMaterialTypeEnum.音频, DvService.Queryable<Material>().First()!.Type);

@@ -35,7 +35,7 @@ public class OpenVerificationCodeAttribute : ActionFilterAttribute
         cache.Remove(key);
         if (!valid)
         {
-            Oops.Bah("验证码错误");
+            throw Oops.Bah("验证码错误");
         }
     }
 }

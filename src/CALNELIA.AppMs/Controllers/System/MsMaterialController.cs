@@ -27,7 +27,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
 
     [MsOperate("素材")]
     [ApiDescriptionSettings("MsApi")]
-    [AllowAnonymous]
+    [Authorize]
     public class MsMaterialController : DataviewApiController<Material>
     {
         /// <summary>
@@ -58,7 +58,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
         {
             if(!StorageProvider.IsAllowedExtension(file))
             {
-                Furion.FriendlyException.Oops.Bah("上传文件不合法！");
+                throw Furion.FriendlyException.Oops.Bah("上传文件不合法！");
             }
 
             if (string.IsNullOrEmpty(desc))

@@ -96,21 +96,21 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
         {
             (string password, string hash) = MemberService.CreatePassword();
 
-            MsMemberDV? member = DvService.Queryable<MsMemberDV>().OnlyMainView(false).SetPrimaryKeyValue(data.Id).First();
-            if(member != null && !string.IsNullOrEmpty(member.Email))
-            {
-                MemberService.SendPasswordEmail(member.Email, password);
-            }
-
             DvService.SaveData(new MsMemberDV()
             { 
                 Id = long.Parse(data.Id),
-                Password = hash,
+                Password = data.ApproveResult == "1" ? hash : null,
                 Valid = int.Parse(data.ApproveResult),
                 Memo = data.Memo ?? "",
                 Depts = data.Depts ?? new List<MsDeptMemberDV>() { },
                 Roles = data.Roles ?? new List<MsMemberRoleDV>() { },
             });
+
+            MsMemberDV? member = DvService.Queryable<MsMemberDV>().OnlyMainView(false).SetPrimaryKeyValue(data.Id).First();
+            if(data.ApproveResult == "1" && member != null && !string.IsNullOrEmpty(member.Email))
+            {
+                MemberService.SendPasswordEmail(member.Email, password);
+            }
             return ApiResult<string>.OK(password);
         }
 
