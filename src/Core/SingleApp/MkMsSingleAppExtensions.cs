@@ -37,7 +37,7 @@ namespace CALNELIA.AppMs.SingleApp
             services.AddSingleton<IOperateLogService, OperateLogServiceImpl>();             // 操作日志
 
             // 添加数据视图扩展过滤器
-            services.AddMkDvFilter<MsMemberDvAfterAfterFilter>();
+            services.AddMkDvFilter<MsMemberDvDeleteFilter>();
 
         }
 

@@ -10,15 +10,15 @@ namespace CALNELIA.AppMs.SingleApp.Filters
     /// <summary>
     /// 成员数据视图扩展
     /// </summary>
-    public class MsMemberDvAfterAfterFilter : IDvDeleteFilter<MsMemberDV>
+    public class MsMemberDvDeleteFilter : IDvDeleteFilter<MsMemberDV>
     {
         private readonly DataviewService DvService;
 
         private readonly IMsMemberService MemberService;
 
-        public MsMemberDvAfterAfterFilter(DataviewService serivce, IMsMemberService msMemberService)
+        public MsMemberDvDeleteFilter(DataviewService service, IMsMemberService msMemberService)
         {
-            DvService = serivce;
+            DvService = service;
             MemberService = msMemberService;
         }
 
