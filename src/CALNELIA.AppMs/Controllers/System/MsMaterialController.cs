@@ -35,7 +35,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
         /// </summary>
         private static readonly string[] IMAGE_EXT_ARR = { ".jpg", ".jpeg", ".png", ".gif" };
         private static readonly string[] VIDEO_EXT_ARR = { ".mp4", ".avi", ".wmv", ".rmvb", ".rm", ".flv", ".mov", ".mkv" };
-        private static readonly string[] AUDIO_EXT_ARR = { ".mp3", ".wav", ".aac", ".flac", ".ape", ".ogg", ".wma", ".ape" };
+        private static readonly string[] AUDIO_EXT_ARR = { ".mp3", ".wav", ".aac", ".flac", ".ape", ".ogg", ".wma" };
         private static readonly string[] DOC_EXT_ARR = { ".doc", ".docx", ".xls", ".xlsx", ".ppt", ".pptx", ".pdf", ".txt", ".zip", ".rar", ".7z" };
 
         private readonly AbsStorageProvider StorageProvider;
