@@ -76,8 +76,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
                 throw new UnauthorizedAccessException("登陆异常！");
             }
 
-            MemberBO? member = authUser.Adapt<MemberBO>();
-            return ApiResult<LoginMemberDTO>.OK(MemberService.GetLoginMemberInfo(member));
+            return ApiResult<LoginMemberDTO>.OK(MemberService.GetLoginMemberInfo(authUser.Adapt<MemberBO>()));
         }
         
         /// <summary>

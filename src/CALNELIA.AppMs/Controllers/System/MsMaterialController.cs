@@ -95,7 +95,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
 
             long returnId = DvService.SaveData(new Material() { 
                 MaterialGroupId = string.IsNullOrEmpty(groupId) ? null : long.Parse(groupId), 
-                Type = type.Value,
+                Type = type,
                 Desc = desc,
                 Path = storageResult.AccessPath 
             });

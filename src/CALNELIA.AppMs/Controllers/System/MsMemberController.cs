@@ -42,9 +42,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
             string createdPassword = "";
             if (string.IsNullOrEmpty(primaryKeyValue) && string.IsNullOrEmpty(password))
             {
-                (string password, string hash) passwordRes = MemberService.CreatePassword();
-                createdPassword = passwordRes.password;
-                data["Password"] = passwordRes.hash;
+                (createdPassword, data["Password"]) = MemberService.CreatePassword();
             }
 
             ApiResult<long> resultVO = base.Save(data);
@@ -123,8 +121,7 @@ namespace CALNELIA.AppMs.SingleApp.Controllers
         async public Task<ApiResult<string>> SendPasswordEmail(long id)
         {
             
-            string password = await MemberService.ResetPassword(id);
-            return ApiResult<string>.OK(password);
+            return ApiResult<string>.OK(await MemberService.ResetPassword(id));
         }
     }
 }

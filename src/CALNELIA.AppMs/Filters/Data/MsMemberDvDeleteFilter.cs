@@ -24,8 +24,7 @@ namespace CALNELIA.AppMs.SingleApp.Filters
 
         public Task DeleteHandler(List<MsMemberDV> result, ISqlSugarClient dbClient)
         {
-            bool isSuper = result.Any(item => item.IsSuper == 1);
-            if (isSuper)
+            if (result.Any(item => item.IsSuper == 1))
             {
                 throw new Exception("超管不允许删除！");
             }
