@@ -19,7 +19,7 @@ builder.Services.AddControllers(options =>
 }).AddJsonOptions(options => options.JsonSerializerOptions.IncludeFields = true).AddDynamicApiControllers();
 builder.Services.AddAuthentication(CookieAuthenticationDefaults.AuthenticationScheme).AddCookie(options => options.Events.OnRedirectToLogin = context =>
 {
-    context.Response.StatusCode = 401;
+    context.Response.StatusCode = StatusCodes.Status401Unauthorized;
     return Task.CompletedTask;
 });
 builder.Services.AddHttpContextAccessor();
@@ -43,7 +43,7 @@ if (dvService.Queryable<MsMemberDV>().Where("IsSuper", 1).First() == null)
 app.UseExceptionHandler(handler => handler.Run(async context =>
 {
     Exception? error = context.Features.Get<IExceptionHandlerFeature>()?.Error;
-    context.Response.StatusCode = error is AppFriendlyException ? 400 : 500;
+    context.Response.StatusCode = error is AppFriendlyException ? StatusCodes.Status400BadRequest : StatusCodes.Status500InternalServerError;
     await context.Response.WriteAsJsonAsync(ApiResult<object>.Fail(error?.Message ?? "", context.Response.StatusCode));
 }));
 app.UseMKMsSingleApp();

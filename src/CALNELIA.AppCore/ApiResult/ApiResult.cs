@@ -9,9 +9,9 @@ public class ApiResult<T>
 
     public T? Data { get; set; }
 
-    public bool IsSuccess() => Code == 200;
+    public bool IsSuccess() => Code == StatusCodes.Status200OK;
 
-    public static ApiResult<T> OK(T? data = default) => new ApiResult<T>() { Code = 200, Message = "OK", Data = data };
+    public static ApiResult<T> OK(T? data = default) => new ApiResult<T>() { Code = StatusCodes.Status200OK, Message = "OK", Data = data };
 
-    public static ApiResult<T> Fail(string message, int code = 500) => new ApiResult<T>() { Code = code, Message = message };
+    public static ApiResult<T> Fail(string message, int code = StatusCodes.Status500InternalServerError) => new ApiResult<T>() { Code = code, Message = message };
 }

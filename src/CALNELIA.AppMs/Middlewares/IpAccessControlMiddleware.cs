@@ -15,8 +15,8 @@ public static class IpAccessControlMiddleware
                 await next(context);
                 return;
             }
-            context.Response.StatusCode = 403;
-            await context.Response.WriteAsJsonAsync(ApiResult<object>.Fail("IP禁止访问", 403));
+            context.Response.StatusCode = StatusCodes.Status403Forbidden;
+            await context.Response.WriteAsJsonAsync(ApiResult<object>.Fail("IP禁止访问", context.Response.StatusCode));
         });
     }
 }
